@@ -15,14 +15,16 @@ public class MoviePlayer : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        EventManager.instance.RegisterEvent(EventManager.EventID.PlayOpeningMovie, OnPlayOpeningMovie);
     }
 
     void OnDestroy()
     {
+        EventManager.instance.UnRegisterEvent(EventManager.EventID.PlayOpeningMovie, OnPlayOpeningMovie);
     }
 
     /// <summary>
-    /// Only logs; it is not registered to any event here.
+    /// Answers the opening-movie event; it only logs.
     /// </summary>
     private void OnPlayOpeningMovie(params object[] args)
     {

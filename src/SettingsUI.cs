@@ -166,11 +166,12 @@ public class SettingsUI : SeniaUIBase
     {
         // shownCount starts at 1, not 0, so the content height gets one extra row; with 10 visible
         // rows the height is 97 * 11 = 1067.
-        for (int i = 0, cnt = content.childCount, shownCount = 1; i < cnt; i++)
+        int shownCount = 1;
+        for (int i = 0, cnt = content.childCount; i < cnt; i++)
         {
             var obj = content.GetChild(i).gameObject;
             // 繁體中文才顯示巴哈連結
-            if (LocalizationManager.instance.CurrentLanguage == LocalizationManager.LanguageType.ChineseTraditional || obj.name != "item_web_gamer")
+            if (LocalizationManager.instance.CurrentLanguage == Language.Chinese_TW || obj.name != "item_web_gamer")
             {
                 // debug相關按鈕
                 if (!obj.name.Contains("debug"))
@@ -276,13 +277,16 @@ public class SettingsUI : SeniaUIBase
             SeniaPlayerData data = null;
             try 
             {
-                // A save that fails to parse leaves the connecting overlay open, since this early
-                // return skips every close call below.
                 data = JsonConvert.DeserializeObject<SeniaPlayerData>(msg);
             }
             catch
             {
                 Debug.LogError("SaveDataAndQuit: Parse save text failed");
+                if (interConectUI != null)
+                {
+                    interConectUI.OnClickCloseBtn();
+                    interConectUI = null;
+                }
                 return;
             }
             // The cloud save carries its own last load time, so a restore is refused within 24

@@ -1,0 +1,7 @@
+/// <summary>
+/// The player's character in the save.
+/// </summary>
+public class CharacterData
+{
+    public int Level = 1;
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The "localization" table: id to its texts.
+/// </summary>
+public class LocalizationTable
+{
+    public Dictionary<string, LocalizationData> dicTableData;
+}

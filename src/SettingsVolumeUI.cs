@@ -1,0 +1,6 @@
+/// <summary>
+/// The volume screen of the settings.
+/// </summary>
+public class SettingsVolumeUI : SeniaUIBase
+{
+}
