@@ -15,7 +15,7 @@ using UnityEngine.Networking;
 namespace AssetBundles
 {
     /// <summary>
-    /// Runs under both coroutine runners; it waits frame by frame until IsDone.
+    /// Runs under both coroutine runners, and ends at its first step.
     /// </summary>
     public abstract class AssetBundleLoadOperation : IEnumerator<float>
     {
@@ -53,15 +53,12 @@ namespace AssetBundles
 
         protected override bool IsDone()
         {
-            if (request.isDone && request.error != null)
-            {
-                m_DownloadingError = request.error;
-            }
-            else if (request.isDone)
+            m_DownloadingError = request.error;
+            if (request.error == null)
             {
                 AssetBundleManager.manifest = Encoding.UTF8.GetString(request.data).Split('\n', StringSplitOptions.RemoveEmptyEntries);
             }
-            return request.isDone;
+            return true;
         }
     }
 
@@ -78,21 +75,15 @@ namespace AssetBundles
 
         protected override bool IsDone()
         {
-            if (bundle.isDone && bundle.error != null)
+            m_DownloadingError = bundle.error;
+            var entry = bundle.error != null ? null : new ZipArchive(new MemoryStream(bundle.data)).Entries.FirstOrDefault(e => string.Equals(Path.GetFileNameWithoutExtension(e.Name), assetName, StringComparison.OrdinalIgnoreCase));
+            if (entry != null)
             {
-                m_DownloadingError = bundle.error;
+                var data = new MemoryStream();
+                entry.Open().CopyTo(data);
+                asset = Resources.FromFile(entry.Name, data.ToArray());
             }
-            else if (bundle.isDone && asset == null)
-            {
-                var entry = new ZipArchive(new MemoryStream(bundle.data)).Entries.FirstOrDefault(e => string.Equals(Path.GetFileNameWithoutExtension(e.Name), assetName, StringComparison.OrdinalIgnoreCase));
-                if (entry != null)
-                {
-                    var data = new MemoryStream();
-                    entry.Open().CopyTo(data);
-                    asset = Resources.FromFile(entry.Name, data.ToArray());
-                }
-            }
-            return bundle.isDone;
+            return true;
         }
     }
 

@@ -1,34 +1,31 @@
 // Stand-in for the engine's UnityEngine.Networking download: a GET over HTTP, or a read of a file
-// path, that runs while the frames go on.
+// path, that ends before Get returns, so a frame loop that runs faster than real time never
+// outruns it.
+using System;
 using System.IO;
 using System.Net.Http;
-using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
     public class UnityWebRequest
     {
         private static readonly HttpClient client = new HttpClient();
-        private Task<byte[]> download;
+
+        public string error;
+        public byte[] data;
 
         public static UnityWebRequest Get(string uri)
         {
-            return new UnityWebRequest { download = uri.StartsWith("http") ? client.GetByteArrayAsync(uri) : Task.Run(() => File.ReadAllBytes(uri)) };
-        }
-
-        public bool isDone
-        {
-            get { return download.IsCompleted; }
-        }
-
-        public string error
-        {
-            get { return download.IsFaulted ? download.Exception.InnerException.Message : null; }
-        }
-
-        public byte[] data
-        {
-            get { return download.Result; }
+            var request = new UnityWebRequest();
+            try
+            {
+                request.data = uri.StartsWith("http") ? client.GetByteArrayAsync(uri).Result : File.ReadAllBytes(uri);
+            }
+            catch (Exception e)
+            {
+                request.error = e.GetBaseException().Message;
+            }
+            return request;
         }
     }
 }
