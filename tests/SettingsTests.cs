@@ -30,12 +30,13 @@ public class SettingsTests : GameTest
     {
         PlayerPrefs.SetInt(SettingsUI.KEY_SETTINGS_GESTURE, 0);
         Save.IsCheater = true;
+        Save.IsRewardFBLogin = true;
         Save.LastAdsRewardTime = DateTime.UtcNow.AddHours(-1).Ticks;
         var settings = Open();
         Assert.True(settings.toggleSliderMoonMoon.goOn.activeSelf);
         Assert.False(settings.toggleSliderGesture.goOn.activeSelf);
         Assert.True(settings.textCheater.activeSelf);
-        Assert.Contains("Log in for\n100 violet", Host.Screen());
+        Assert.Contains("Log in again", Host.Screen());
         Assert.Contains("First visit: 50 violet", Host.Screen());
         Assert.Equal("New year gift from Lv 20", settings.textCompensationNotGet.text);
         Assert.StartsWith("Next ad in 04:59:", settings.textCooldown.text);

@@ -32,7 +32,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Builds a new object tree from a prefab asset; its objects get Awake after all fields are set.
+        /// Builds a new object tree from a prefab asset; all its objects get Awake after all fields
+        /// are set.
         /// </summary>
         public static Object Instantiate(Object original)
         {
@@ -90,10 +91,6 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             activeSelf = value;
-            if (activeInHierarchy)
-            {
-                PlayerLoop.Awaken(this);
-            }
         }
 
         public T AddComponent<T>() where T : Component
@@ -103,13 +100,16 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            var component = AddComponentWithoutAwake(type);
+            PlayerLoop.Awaken(component);
+            return component;
+        }
+
+        internal Component AddComponentWithoutAwake(Type type)
+        {
             var component = (Component)Activator.CreateInstance(type, true);
             component.gameObject = this;
             components.Add(component);
-            if (activeInHierarchy)
-            {
-                PlayerLoop.Awaken(component);
-            }
             return component;
         }
 

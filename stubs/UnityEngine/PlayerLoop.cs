@@ -100,25 +100,10 @@ namespace UnityEngine
             }
         }
 
-        internal static void Awaken(GameObject gameObject)
-        {
-            foreach (var component in gameObject.components.ToArray())
-            {
-                Awaken(component);
-            }
-            foreach (var child in gameObject.transform.children.ToArray())
-            {
-                if (child.gameObject.activeSelf)
-                {
-                    Awaken(child.gameObject);
-                }
-            }
-        }
-
         internal static void Awaken(Component component)
         {
             var behaviour = component as MonoBehaviour;
-            if (behaviour == null || behaviour.awoken || !behaviour.gameObject.activeInHierarchy)
+            if (behaviour == null || behaviour.awoken)
             {
                 return;
             }
