@@ -72,6 +72,7 @@ public class LocalizationManager : MonoBehaviour
         if (localizationTable != null)
         {
             IsInitialized = true;
+            EventManager.instance.SendEvent(EventManager.EventID.UpdateLocalizationText);
         }
     }
 

@@ -11,8 +11,8 @@ public class LocalizationText : Text
 
     protected override void Awake()
     {
-        // Sets the text once at creation, since the refresh event only fires on later language
-        // changes.
+        // Sets the text once at creation, since the refresh event only fires when the table loads
+        // or the language changes.
         OnUpdateLocalizationText();
         EventManager.instance.RegisterEvent(EventManager.EventID.UpdateLocalizationText, OnUpdateLocalizationText);
         base.Awake();

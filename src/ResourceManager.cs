@@ -65,8 +65,8 @@ public class ResourceManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Remote mode marks itself ready only if the manifest downloaded without error; local modes
-    /// mark ready regardless.
+    /// Remote mode marks itself ready only if no manifest download was needed or it finished without
+    /// error; local modes mark ready regardless.
     /// </summary>
     private IEnumerator Start()
     {
@@ -96,7 +96,7 @@ public class ResourceManager : MonoBehaviour
                 yield return StartCoroutine(request);
             }
 
-            if (request.m_DownloadingError == null)
+            if (request == null || request.m_DownloadingError == null)
                 IsAssetBundleManagerInitialized = true;
         }
         else
@@ -380,8 +380,8 @@ public class ResourceManager : MonoBehaviour
     private void AddLoadedResourceCache(string bundlePrefabName, UnityEngine.Object obj)
     {
         // Keeps the first object stored when two loads of one name finish, so a later duplicate
-        // does not throw.
-        if (dicLoadedResourceCache.ContainsKey(bundlePrefabName) == false)
+        // does not throw; a missing asset is not stored, so the next load tries again.
+        if (obj != null && dicLoadedResourceCache.ContainsKey(bundlePrefabName) == false)
         {
             dicLoadedResourceCache.Add(bundlePrefabName, obj);
         }

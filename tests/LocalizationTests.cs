@@ -29,8 +29,11 @@ public class LocalizationTests : GameTest
     {
         var manager = LocalizationManager.instance;
         Assert.Equal("SETTINGSUI_VOLUME", manager.GetString("SETTINGSUI_VOLUME"));
+        var label = ((GameObject)Object.Instantiate(Resources.Load("AssetBundles/UI/ui_inter_conect"))).GetComponentsInChildren<LocalizationText>()[0];
+        Assert.Equal("UI_CONNECTING", label.text);
         Host.Run("wait 0.1");
         Assert.Equal("Volume", manager.GetString("SETTINGSUI_VOLUME"));
+        Assert.Equal("Connecting…", label.text);
         Assert.Equal("Log in for\n100 violet", manager.GetString("SETTINGSUI_LOGIN_REWARD", true));
         Assert.Equal(@"Log in for\n100 violet", manager.GetString("SETTINGSUI_LOGIN_REWARD"));
         Assert.Equal("NO_SUCH_ID", manager.GetString("NO_SUCH_ID"));

@@ -19,6 +19,13 @@ namespace UnityEngine.UI
 {
     public class UIBehaviour : MonoBehaviour
     {
+        public bool enabled = true;
+
+        public virtual bool IsActive()
+        {
+            return enabled && gameObject.activeInHierarchy;
+        }
+
         protected virtual void Awake()
         {
         }

@@ -16,6 +16,9 @@ namespace UnityEngine.UI
         /// </summary>
         public override void ModifyMesh(VertexHelper vh)
         {
+            if (!IsActive())
+                return;
+
             var targetImage = GetComponent<Image>();
 
             if (targetImage.type != Image.Type.Simple)
