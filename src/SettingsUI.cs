@@ -138,7 +138,7 @@ public class SettingsUI : SeniaUIBase
         {
             // Remaining ad cooldown is six hours minus the ticks elapsed since LastAdsRewardTime;
             // for example, an ad watched 2h15m ago leaves 3h45m, shown as 3, 45 and the seconds.
-            var timer = new TimeSpan(6, 0, 0) - new TimeSpan(DateTime.UtcNow.Ticks - (long)SeniaPlayerData.instance.LastAdsRewardTime);
+            var timer = new TimeSpan(6, 0, 0) - new TimeSpan(DateTime.UtcNow.Ticks - SeniaPlayerData.instance.LastAdsRewardTime);
             // A zero or negative span means the cooldown has passed; the ad row only takes taps
             // again in the else branch.
             if (timer.Ticks > 0)
