@@ -118,7 +118,7 @@ public class ResourceManager : MonoBehaviour
             return;
         }
 
-        Load(bundlePrefabName, new LoadComplete<UnityEngine.Object>((obj) =>
+        Load(bundlePrefabName, (obj) =>
         {
             // If the requester was hidden or its target destroyed while loading, the cached asset
             // is released instead of used.
@@ -162,7 +162,7 @@ public class ResourceManager : MonoBehaviour
             }
 
             onComplete(component);
-        }));
+        });
     }
 
 
